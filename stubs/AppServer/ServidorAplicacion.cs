@@ -49,15 +49,16 @@ namespace AppServer
 
         public int ProgramLogin(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
-            Console.WriteLine("ProgramLogin: " + pDataIN[0]);
+            string nombre = Convert.ToString(pDataIN[0]);
+            Console.WriteLine("ProgramLogin: " + nombre);
             pDataOUT = new object[0];
             pStError = "";
-            if (string.IsNullOrEmpty(Convert.ToString(pDataIN[0])))
+            if (nombre == "")
             {
                 pStError = "Usuario vacío: inicio de sesión rechazado";
                 return 1;
             }
-            usuario = Convert.ToString(pDataIN[0]);
+            usuario = nombre;
             pDataOUT = new object[] { usuario };
             return 0;
         }

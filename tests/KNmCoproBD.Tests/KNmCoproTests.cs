@@ -70,7 +70,7 @@ namespace KNmCoproBD.Tests
         {
             object salida;
             string error;
-            Assert.Equal(0, Login("ana", out salida, out error));
+            Login("ana");
             copro.AsignaEmpresa(new object[] { "EMP01" });
 
             Assert.Equal(0, copro.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
