@@ -56,25 +56,17 @@ namespace KNmCoproBD
                 // before it or service faults would trigger a reconnect instead of being reported.
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException)
+            catch (System.ServiceModel.CommunicationException ex)
             {
-                // Reconnects and logs in again, then retries once. A second failure here is not
-                // caught by the sibling handlers and leaves the method as the raw exception.
+                // Reconnects and logs in again, but does not apply the delta a second time: the
+                // server may already have applied it before the link dropped.
                 InicializaServer();
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null)
-                    return System.DBNull.Value;
-                else
-                    return obj;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (obj == null)
-                    return System.DBNull.Value;
-                else
-                    return obj;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
@@ -327,8 +319,10 @@ namespace KNmCoproBD
             g_valueA = valueA;
             g_valueB = valueB;
 
-            // Replaces the channel without closing the old one; Dispose only ever closes the
-            // current channel.
+            // The old channel, if any, is aborted before it is replaced, so a reconnect does not
+            // leave it open.
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com = new ServiceWrapper<IKNmCoproWCF>(valueA, valueB).Channel;
 
         }
@@ -576,25 +570,17 @@ namespace KNmCoproBD
             {
                 throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
-            catch (System.ServiceModel.CommunicationException)
+            catch (System.ServiceModel.CommunicationException ex)
             {
-                // Reconnects, logs in again and runs the statement a second time. The first
-                // attempt may already have reached the server before the link dropped.
+                // Reconnects and logs in again, but does not run the statement a second time: the
+                // first attempt may already have reached the server before the link dropped.
                 InicializaServer();
-                object[] a = (object[])pDataIN;
-                object[] outpDataOUT;
-                int ret = com.EjecutarSQL(a, out outpDataOUT, out pStError);
-                pDataOUT = outpDataOUT;
-                return ret;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex)
             {
                 InicializaServer();
-                object[] a = (object[])pDataIN;
-                object[] outpDataOUT;
-                int ret = com.EjecutarSQL(a, out outpDataOUT, out pStError);
-                pDataOUT = outpDataOUT;
-                return ret;
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (System.Exception ex)
             {

@@ -167,7 +167,7 @@ namespace KNmCoproBD.Tests
         }
 
         [Fact]
-        public void DroppedLink_ReconnectsWithLastLogin_WhereMethodHasReconnectPath()
+        public void DroppedLink_ReconnectsWithLastLogin_AndReportsWritesInsteadOfRunningThemAgain()
         {
             Login("ana");
             object salida, propietario = null, parametros = new object[] { "p" };
@@ -175,11 +175,15 @@ namespace KNmCoproBD.Tests
             int cuenta;
 
             Reabrir();
+            COMException ex = Assert.Throws<COMException>(() => copro.EjecutarSQL(new object[] { "INSERT 1" }, out salida, out error));
+            Assert.EndsWith("por favor ingrese nuevamente", ex.Message);
             Assert.Equal(0, copro.EjecutarSQL(new object[] { "SELECT 1" }, out salida, out error));
             Assert.Equal("ana", ((object[])salida)[1]);
 
             Reabrir();
-            Assert.Equal(DBNull.Value, copro.AS_ApplyUpdates("Clientes", "uno", 0, out cuenta, ref propietario));
+            Assert.Throws<COMException>(() => copro.AS_ApplyUpdates("Clientes", "uno", 0, out cuenta, ref propietario));
+            Assert.Equal(DBNull.Value, copro.AS_ApplyUpdates("Clientes", "dos", 0, out cuenta, ref propietario));
+            Assert.Equal("dos", copro.AS_GetRecords("Clientes", -1, out cuenta, 0, "", ref parametros, ref propietario));
 
             Reabrir();
             Assert.Equal("", copro.AS_GetRecords("Clientes", -1, out cuenta, 0, "", ref parametros, ref propietario));
