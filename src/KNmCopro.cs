@@ -343,11 +343,11 @@ namespace KNmCoproBD
                 g_data_in = p_data_in;
                 // p_data_in must be an object[]; anything else ends in the general handler as a
                 // COMException.
-                object[] b = (object[])p_data_in;
+                object[] a = (object[])p_data_in;
                 object[] outp_data_out;
-                int a = com.ProgramLogin(b, out outp_data_out, out p_txtError);
+                int ret = com.ProgramLogin(a, out outp_data_out, out p_txtError);
                 p_data_out = outp_data_out;
-                return a;
+                return ret;
 
             }
             catch (System.ServiceModel.FaultException ex)
