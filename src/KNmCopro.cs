@@ -505,8 +505,7 @@ namespace KNmCoproBD
             try
             {
                 object[] a = (object[])pDataIN;
-                int ret = com.GenerarRMT(a);
-                return ret;
+                return com.GenerarRMT(a);
             }
             catch (System.ServiceModel.FaultException ex)
             {
