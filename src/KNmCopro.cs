@@ -101,7 +101,7 @@ namespace KNmCoproBD
             object[] a;
             // A non-array value is sent as a one-element array because the service contract takes
             // object[] for Params.
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 a = (object[])Params;
             }
@@ -381,7 +381,7 @@ namespace KNmCoproBD
             object[] a;
             // DBNull is sent as a one-element array holding ""; any other value must already be an
             // object[], or the cast throws before the try.
-            if ((pDataIN is System.DBNull))
+            if (pDataIN is System.DBNull)
             {
                 a = new object[1];
                 a[0] = "";
