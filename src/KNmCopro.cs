@@ -35,8 +35,8 @@ namespace KNmCoproBD
         /// The two Set_Appserver arguments, kept so a reconnect rebuilds the channel against the
         /// same endpoint.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_servidor;
+        private string g_puerto;
 
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -302,7 +302,7 @@ namespace KNmCoproBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_puerto);
             // ProgramLogin returns 0 on communication errors and timeouts, so those are not raised
             // here and the retry that follows runs on the new channel.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
@@ -316,8 +316,8 @@ namespace KNmCoproBD
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_servidor = valueA;
+            g_puerto = valueB;
 
             // The old channel, if any, is aborted before it is replaced, so a reconnect does not
             // leave it open.
